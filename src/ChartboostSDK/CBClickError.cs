@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace ChartboostSDK
+{
+	public enum CBClickError
+	{
+	    UriInvalid,
+		UriUnrecognized,
+		AgeGateFailure,
+		Internal,
+	}
+
+}

@@ -1,0 +1,23 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Optional gender values for ad requests.
+    /// </summary>
+    public enum Gender
+    {
+        /// <summary>
+        /// Unknown gender.
+        /// </summary>
+        Unknown = 0,
+
+        /// <summary>
+        /// Male gender.
+        /// </summary>
+        Male = 1,
+
+        /// <summary>
+        /// Female gender.
+        /// </summary>
+        Female = 2,
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IAPListener 
+{
+    void OnPurchaseSuccess(string productId);
+
+    void OnPurchaseFailue(string productId);
+}

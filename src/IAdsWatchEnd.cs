@@ -1,0 +1,6 @@
+public interface IAdsWatchEnd{
+
+    void OnRewared();
+
+    void OnCloseVideo();
+}

@@ -1,0 +1,14 @@
+using System;
+namespace SQLite4Unity3d
+{
+	[Flags]
+	public enum CreateFlags
+	{
+		None = 0,
+		ImplicitPK = 1, // create a primary key for field with 'Id' (case-insensitive) or [PrimaryKey] attribute
+		ImplicitIndex = 2, // create an index for fields with 'Id' or [Indexed] attribute
+		AllImplicit = 3, // do both above
+
+		AutoIncPK = 4 // force PK field to be auto inc
+	}
+}
