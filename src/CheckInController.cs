@@ -40,8 +40,7 @@ public class CheckInController : MonoBehaviour {
         // clickable; otherwise it is shown as already checked.
         if (user.checkin_cancheck==1) {
             _itemCheckin[user.checkin_today-1].GetComponent<Animation>().Play("CurrentCheckin");
-            // Each call adds another listener, so calling this again on the same items makes one
-            // click fire the check-in more than once.
+            _itemCheckin[user.checkin_today - 1].GetComponent<Button>().onClick.RemoveAllListeners();
             _itemCheckin[user.checkin_today - 1].GetComponent<Button>().onClick.AddListener(() => { OnCheckinDaily(_itemCheckin[user.checkin_today-1]); });
         } else {
             // After the first loop _counter equals checkin_today, so this marks today's item.

@@ -64,7 +64,7 @@ public class ItemTaskController : MonoBehaviour
             
             if (CheckInstallParkageName(_apps.package_name))
             {
-                if(System.DateTime.Now.Second> _apps.time_can_get)
+                if(System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() > _apps.time_can_get)
                 {
                     _buttonStatus.GetComponent<Image>().sprite = _get;
                     _textButtonStatus.text = "GET";

@@ -94,6 +94,7 @@ public class MainMenuController : MonoBehaviour, IAdsWatchEnd, MenuContract.IVie
         _player = _dataService.GetPlayerInfo();
         // The points cached in the local database are shown until the server login replies.
         _currentStarAmount = _previousCoinsAmount = _player.point;
+        _amountStarText.text = _player.point + string.Empty;
         LoginAccount();
         GameMasterAds.Instance.SetListenerWatchEnd(this);
     }

@@ -53,7 +53,8 @@ public class SettingController : MonoBehaviour, IAPListener
         }
         else if(productId == IAPManager.PRODUCT_NO_ADS_MORE_STAR)
         {
-
+            _player.purchase_noads_morestar = 1;
+            _dataService.UpdatePlayerNormal(_player);
         }
     }
 

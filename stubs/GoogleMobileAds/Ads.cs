@@ -1,0 +1,138 @@
+// Ad-service stand-in for the Google Mobile Ads SDK (namespace GoogleMobileAds.Api): nothing is
+// shown and no network is reached. A load succeeds; showing a rewarded video plays it to the end.
+// Events arrive on a later frame, never inside the call that caused them.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        public static void Initialize(string appId)
+        {
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+
+        public AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; }
+        public int Height { get; }
+    }
+
+    public enum AdPosition
+    {
+        Top = 0,
+        Bottom = 1
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; set; }
+        public double Amount { get; set; }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public class CustomNativeTemplateAd
+    {
+    }
+
+    public abstract class Ad
+    {
+        private bool _loaded;
+
+        protected Ad(string adUnitId)
+        {
+            AdUnitId = adUnitId;
+        }
+
+        public string AdUnitId { get; }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public void LoadAd(AdRequest request)
+        {
+            Host.Post(() =>
+            {
+                _loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return _loaded;
+        }
+
+        /// <summary>Opening, then what the kind of ad does while shown, then closed.</summary>
+        public void Show()
+        {
+            if (!_loaded)
+            {
+                return;
+            }
+            _loaded = false;
+            Host.Post(() => OnAdOpening?.Invoke(this, EventArgs.Empty));
+            WhileShown();
+            Host.Post(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
+        }
+
+        protected virtual void WhileShown()
+        {
+        }
+    }
+
+    public class BannerView : Ad
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId)
+        {
+        }
+    }
+
+    public class InterstitialAd : Ad
+    {
+        public InterstitialAd(string adUnitId) : base(adUnitId)
+        {
+        }
+    }
+
+    public class RewardedAd : Ad
+    {
+        public RewardedAd(string adUnitId) : base(adUnitId)
+        {
+        }
+
+        public event EventHandler<Reward> OnUserEarnedReward;
+
+        protected override void WhileShown()
+        {
+            Host.Post(() => OnUserEarnedReward?.Invoke(this, new Reward { Type = "stars", Amount = 1 }));
+        }
+    }
+}
