@@ -19,7 +19,8 @@ public static class Program
         string dataDir = Environment.GetEnvironmentVariable("DATA_DIR") ?? Directory.CreateTempSubdirectory("rewards-app").FullName;
         string androidId = Environment.GetEnvironmentVariable("ANDROID_ID") ?? "device-0001";
         string packages = Environment.GetEnvironmentVariable("INSTALLED_PACKAGES") ?? "com.example.notes";
-        using RewardsServer server = Scenes.Start(dataDir, androidId, packages.Split(',', StringSplitOptions.RemoveEmptyEntries));
+        using RewardsServer server = new RewardsServer();
+        Scenes.Start(server, dataDir, androidId, packages.Split(',', StringSplitOptions.RemoveEmptyEntries));
         Host.Settle();
         Print();
         string line;

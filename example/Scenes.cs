@@ -17,9 +17,8 @@ public static class Scenes
     /// Starts the rewards server stand-in, points every StringUtils URL at it, sets the device and
     /// the persistent data folder, registers the scenes and loads MainMenu on the next frame.
     /// </summary>
-    public static RewardsServer Start(string dataPath, string androidId, string[] installedPackages)
+    public static void Start(RewardsServer server, string dataPath, string androidId, string[] installedPackages)
     {
-        RewardsServer server = new RewardsServer();
         foreach (FieldInfo field in typeof(StringUtils).GetFields().Where(f => !f.IsLiteral))
         {
             field.SetValue(null, Regex.Replace((string)field.GetValue(null), "^[^/]+/api/", server.Address + "/api/"));
@@ -34,7 +33,6 @@ public static class Scenes
         Host.RegisterScene("Redeem", Redeem);
         Host.RegisterScene("Setting", Setting);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
-        return server;
     }
 
     private static void MainMenu()
@@ -75,7 +73,8 @@ public static class Scenes
         GameObject wheel = Panel("LuckyWheel", games);
         Wire(wheel.AddComponent<FortuneWheelManager>(), "Circle", Child("Circle", wheel),
             "_stars", Enumerable.Range(1, 5).Select(i => Star<StarRewardDailyTask>("WheelStar" + i, wheel)).ToArray(),
-            "_starAmount", Label("WheelBagStars", wheel), "_turnButton", Picture("TurnButton", wheel).gameObject, "_spriteDisable", Blank);
+            "_starAmount", Label("WheelBagStars", wheel), "_turnButton", Picture("TurnButton", wheel).gameObject,
+            "_spriteDisable", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)));
         Wire(games.AddComponent<GameMenuController>(), "_gameWheelLucky", wheel, "_loading", Panel("Loading", games),
             "_timerTextWheel", Label("TimerWheel", games), "_timerTextKnifeHit", Label("TimerKnifeHit", games), "_bagStarText", Label("BagStars", games),
             "_timerImgWheel", Picture("TimerWheelFill", games), "_timerImgKnifehit", Picture("TimerKnifeHitFill", games),

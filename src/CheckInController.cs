@@ -36,11 +36,13 @@ public class CheckInController : MonoBehaviour {
             _itemCheckin[_counterDisable-1].GetComponent<StatusItemCheckIn>().UpdateUiItemCheckIn(0,0);
             _counterDisable++;
         }
+        foreach (GameObject item in _itemCheckin) {
+            item.GetComponent<Button>().onClick.RemoveAllListeners();
+        }
         // Only when the server allows a check-in today does today's item animate and become
         // clickable; otherwise it is shown as already checked.
         if (user.checkin_cancheck==1) {
             _itemCheckin[user.checkin_today-1].GetComponent<Animation>().Play("CurrentCheckin");
-            _itemCheckin[user.checkin_today - 1].GetComponent<Button>().onClick.RemoveAllListeners();
             _itemCheckin[user.checkin_today - 1].GetComponent<Button>().onClick.AddListener(() => { OnCheckinDaily(_itemCheckin[user.checkin_today-1]); });
         } else {
             // After the first loop _counter equals checkin_today, so this marks today's item.
