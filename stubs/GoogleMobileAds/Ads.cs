@@ -26,16 +26,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public enum AdPosition
@@ -46,8 +37,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -62,13 +51,6 @@ namespace GoogleMobileAds.Api
     public abstract class Ad
     {
         private bool _loaded;
-
-        protected Ad(string adUnitId)
-        {
-            AdUnitId = adUnitId;
-        }
-
-        public string AdUnitId { get; }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -110,21 +92,21 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : Ad
     {
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId)
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
     }
 
     public class InterstitialAd : Ad
     {
-        public InterstitialAd(string adUnitId) : base(adUnitId)
+        public InterstitialAd(string adUnitId)
         {
         }
     }
 
     public class RewardedAd : Ad
     {
-        public RewardedAd(string adUnitId) : base(adUnitId)
+        public RewardedAd(string adUnitId)
         {
         }
 
@@ -132,7 +114,7 @@ namespace GoogleMobileAds.Api
 
         protected override void WhileShown()
         {
-            Host.Post(() => OnUserEarnedReward?.Invoke(this, new Reward { Type = "stars", Amount = 1 }));
+            Host.Post(() => OnUserEarnedReward?.Invoke(this, new Reward()));
         }
     }
 }

@@ -168,8 +168,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Host.DeltaTime; } }
-
-        public static float time { get { return Host.Time; } }
     }
 
     public enum KeyCode
@@ -342,18 +340,14 @@ namespace UnityEngine
                 {
                     _bytes = await Networking.UnityWebRequest.Client.GetByteArrayAsync(Networking.UnityWebRequest.WithScheme(url));
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    error = e.Message;
+                    // Unity's texture for a failed download is 8 x 8.
                 }
                 _isDone = true;
                 Host.RequestEnded();
             });
         }
-
-        public string error { get; private set; }
-
-        public bool isDone { get { return _isDone; } }
 
         public override bool keepWaiting { get { return !_isDone; } }
 

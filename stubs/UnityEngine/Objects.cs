@@ -136,13 +136,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get; set; }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public void SetParent(Transform newParent)
         {
             if (parent != null)
