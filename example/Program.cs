@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The start: plays the host's part. It loads MainMenu, then reads one tap a line from standard
 /// input: a public button handler's name, a Button's object name (with a number to pick one of
-/// several), Name=text to type into a Text, or Escape. After each line it runs frames until the
+/// several), Name=text to type into a Text, Escape, or Banner to tap the ad banner. After each line it runs frames until the
 /// requests and animations settle and prints the scene, its labels and what was opened or copied.
 /// Environment: ANDROID_ID, INSTALLED_PACKAGES (comma-separated), DATA_DIR.
 /// </summary>
@@ -45,6 +45,10 @@ public static class Program
         if (line == "Escape")
         {
             Host.PressKey(KeyCode.Escape);
+        }
+        else if (line == "Banner")
+        {
+            GoogleMobileAds.Api.BannerView.Last?.Click();
         }
         else if (line.Contains('='))
         {

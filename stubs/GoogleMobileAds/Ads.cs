@@ -88,12 +88,25 @@ namespace GoogleMobileAds.Api
         protected virtual void WhileShown()
         {
         }
+
+        /// <summary>A tap on a loaded ad takes the user out of the app to the advertiser.</summary>
+        public void Click()
+        {
+            if (_loaded)
+            {
+                Host.Post(() => OnAdLeavingApplication?.Invoke(this, EventArgs.Empty));
+            }
+        }
     }
 
     public class BannerView : Ad
     {
+        /// <summary>The banner on screen: the last one made.</summary>
+        public static BannerView Last { get; private set; }
+
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
+            Last = this;
         }
     }
 
