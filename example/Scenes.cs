@@ -37,11 +37,8 @@ public static class Scenes
 
     private static void MainMenu()
     {
-        // The ads object is kept across scenes by DontDestroyOnLoad; a later MainMenu finds it.
-        if (GameObject.Find("GameMasterAds") == null)
-        {
-            new GameObject("GameMasterAds").AddComponent<GameMasterAds>();
-        }
+        // The scene holds the ads object each time it loads; the first one is kept across scenes.
+        new GameObject("GameMasterAds").AddComponent<GameMasterAds>();
         new GameObject("UnityMainThreadDispatcher").AddComponent<UnityMainThreadDispatcher>();
         GameObject menu = new GameObject("MainMenu");
         Text bonus = Label("BonusText", menu);

@@ -54,6 +54,10 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
             DontDestroyOnLoad(this.gameObject);
             created = true;
         }
+        else
+        {
+            Destroy(this.gameObject);
+        }
 
     }
     private void Start()
@@ -87,13 +91,13 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
     {
         if (sortAd == 1)
         {
-            ShowRewardedVideoAdmob();
             sortAd = 2;
+            ShowRewardedVideoAdmob();
         }
         else if (sortAd == 2)
         {
-            ShowRewardedApplovin();
             sortAd = 1;
+            ShowRewardedApplovin();
         }
     }
     public void ShowRewardedVideoAdmob()
@@ -106,6 +110,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
         else if (AppLovin.IsIncentInterstitialReady())
         {
             AppLovin.ShowRewardedInterstitial();
+            _rewardedLoadedApplovin = false;
         }
     }
 
@@ -115,6 +120,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
         if (AppLovin.IsIncentInterstitialReady())
         {
             AppLovin.ShowRewardedInterstitial();
+            _rewardedLoadedApplovin = false;
         }
         else if (GetReloadedRewarded())
         {
@@ -231,7 +237,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
         }
         else if (ev.Contains("LOADREWARDEDFAILED"))
         {
-            
+            _rewardedLoadedApplovin = false;
         }
         else if (ev.Contains("HIDDENINTER"))
         {
@@ -271,7 +277,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
         uwr.SetRequestHeader("H-Offer-version", "1.0");
         uwr.SetRequestHeader("H-Offer-token", androidId);
         yield return uwr.SendWebRequest();
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
         }
         else
@@ -283,6 +289,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
                 Application.Quit();
             }
         }
+        uwr.Dispose();
     }
     public string GetUUIDAndroid()
     {

@@ -155,6 +155,7 @@ public class GameMenuController : MonoBehaviour
         uwr.SetRequestHeader("H-Offer-version", "1.0");
         uwr.SetRequestHeader("H-Offer-token", androidId);
         yield return uwr.SendWebRequest();
+        _loading.SetActive(false);
         if (uwr.isNetworkError)
         {
             Debug.Log("Redeem Error: " + uwr.error);
@@ -163,13 +164,13 @@ public class GameMenuController : MonoBehaviour
         {
             if (uwr.responseCode == 200)
             {
-                _loading.SetActive(false);
                 Debug.Log("Received: " + uwr.downloadHandler.text);
                 GameInfo game = JsonUtility.FromJson<GameInfo>(uwr.downloadHandler.text);
                 UpdateUI(game);
             }
 
         }
+        uwr.Dispose();
     }
 
     public string GetUUIDAndroid()
@@ -256,5 +257,6 @@ public class GameMenuController : MonoBehaviour
             }
 
         }
+        uwr.Dispose();
     }
 }

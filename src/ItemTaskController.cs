@@ -42,6 +42,7 @@ public class ItemTaskController : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
     }
 
     public void SetInfoApp(Apps apps)
@@ -173,6 +174,7 @@ public class ItemTaskController : MonoBehaviour
                 _apps.install_status = 0;
             }
         }
+        uwr.Dispose();
         
        
     }
@@ -217,6 +219,7 @@ public class ItemTaskController : MonoBehaviour
                 _apps.install_status = 1;
             }
         }
+        uwr.Dispose();
 
     }
 }

@@ -111,6 +111,10 @@ public class MainMenuController : MonoBehaviour, IAdsWatchEnd, MenuContract.IVie
 
     IEnumerator MoveStarToBag(string type)
     {
+        if (_startNext >= _stars.Length)
+        {
+            _startNext = 0;
+        }
         if(type == StringUtils.TYPE_WATCHVIDEO)
         {
             _stars[_startNext].GetComponent<StarRewardController>().MoveStar();
@@ -269,16 +273,16 @@ public class MainMenuController : MonoBehaviour, IAdsWatchEnd, MenuContract.IVie
         float elapsedTime = 0;
         while (elapsedTime < 0.5f)
         {
-            // Both labels count from the previous total to the new one over 0.5 s, e.g. from 100
-            // to 150 the quarter mark shows 112.
+            // Both labels count up by the bonus over 0.5 s, e.g. the points from 100 to 150 show
+            // 112 at the quarter mark, and the total keeps its lead over the points.
             _amountStarText.text = (Mathf.Floor(Mathf.Lerp(_previousCoinsAmount, _currentStarAmount, (elapsedTime / 0.5f)))).ToString();
-            _amountTotalStar.text = (Mathf.Floor(Mathf.Lerp(_previousCoinsAmount, _currentStarAmount, (elapsedTime / 0.5f)))).ToString();
+            _amountTotalStar.text = (Mathf.Floor(Mathf.Lerp(_previousCoinsAmount, _currentStarAmount, (elapsedTime / 0.5f))) + _user.tt_point - _user.point).ToString();
             elapsedTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         // The loop can end below t = 1, so the exact final value is written once it finishes.
         _amountStarText.text = _currentStarAmount.ToString();
-        _amountTotalStar.text = _currentStarAmount.ToString();
+        _amountTotalStar.text = _user.tt_point.ToString();
         // The new total becomes the start point of the next count-up.
         _previousCoinsAmount = _currentStarAmount;
     }

@@ -27,10 +27,9 @@ public class MenuPresenter : MenuContract.IPresenter {
 
         yield return uwr.SendWebRequest();
 
-        // Only transport failures are caught here; an HTTP error status still reaches the success
-        // branch and is parsed as a User.
-        if (uwr.isNetworkError) {
-            // On network error the loading indicator is not hidden.
+        // Transport failures and HTTP error statuses end here; only a success reply is parsed as a User.
+        if (uwr.isNetworkError || uwr.isHttpError) {
+            _view.HideLoading();
             Debug.Log("Error Login: " + uwr.error);
         } else {
             Debug.Log("Received: " + uwr.downloadHandler.text);
@@ -38,6 +37,7 @@ public class MenuPresenter : MenuContract.IPresenter {
             _view.OnLoginAccountSuccess(user);
             _view.HideLoading();
         }
+        uwr.Dispose();
     }
 
 	/// <summary>
@@ -56,7 +56,8 @@ public class MenuPresenter : MenuContract.IPresenter {
 
         yield return uwr.SendWebRequest();
 
-        if (uwr.isNetworkError) {
+        if (uwr.isNetworkError || uwr.isHttpError) {
+            _view.HideLoading();
             Debug.Log("Error Point: " + uwr.error);
         } else {
             Debug.Log("Received: " + uwr.downloadHandler.text);
@@ -64,6 +65,7 @@ public class MenuPresenter : MenuContract.IPresenter {
             _view.OnRewardSuccess(user,type);
             _view.HideLoading();
         }
+        uwr.Dispose();
 
     }
 
@@ -89,8 +91,9 @@ public class MenuPresenter : MenuContract.IPresenter {
         
         yield return uwr.SendWebRequest();
 
-        // On this branch the body is parsed as an Error and the loading indicator stays visible.
-        if (uwr.isNetworkError) {
+        // On this branch the body is parsed as an Error.
+        if (uwr.isNetworkError || uwr.isHttpError) {
+            _view.HideLoading();
             Debug.Log("Error add referCode: " + uwr.error);
             Error error = JsonUtility.FromJson<Error>(uwr.downloadHandler.text);
             _view.OnEnterCodeFailue(error);
@@ -100,6 +103,7 @@ public class MenuPresenter : MenuContract.IPresenter {
             _view.OnEnterCodeSuccess(user);
             _view.HideLoading();
         }
+        uwr.Dispose();
     }
 
     /// <summary>
@@ -116,7 +120,8 @@ public class MenuPresenter : MenuContract.IPresenter {
 
         yield return uwr.SendWebRequest();
 
-        if (uwr.isNetworkError) {
+        if (uwr.isNetworkError || uwr.isHttpError) {
+            _view.HideLoading();
             Debug.Log("Error add referCode: " + uwr.error);
             Error error = JsonUtility.FromJson<Error>(uwr.downloadHandler.text);
             _view.OnEnterCodeFailue(error);
@@ -126,6 +131,7 @@ public class MenuPresenter : MenuContract.IPresenter {
             _view.OnEnterCodeSuccess(user);
             _view.HideLoading();
         }
+        uwr.Dispose();
     }
 
     /// <summary>
@@ -149,7 +155,7 @@ public class MenuPresenter : MenuContract.IPresenter {
 
         yield return uwr.SendWebRequest();
 
-        if (uwr.isNetworkError) {
+        if (uwr.isNetworkError || uwr.isHttpError) {
             Debug.Log("Error add referCode: " + uwr.error);
             Error error = JsonUtility.FromJson<Error>(uwr.downloadHandler.text);
             _view.OnEnterCodeFailue(error);
@@ -160,5 +166,6 @@ public class MenuPresenter : MenuContract.IPresenter {
             _view.OnSettingsSuccess(configs.config);
             _view.HideLoading();
         }
+        uwr.Dispose();
     }
 }

@@ -34,7 +34,7 @@ public class StarRewardController : MonoBehaviour
         keysPosX[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(-50f, 50f));
         keysPosX[2] = new Keyframe(time, -327f);
         curvePosX = new AnimationCurve(keysPosX);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.x", curvePosX);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.x", curvePosX);
 
         // Position - Y
         Keyframe[] keysPosY = new Keyframe[3];
@@ -42,7 +42,7 @@ public class StarRewardController : MonoBehaviour
         keysPosY[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(0f, -100f));
         keysPosY[2] = new Keyframe(time, 891.0f);
         AnimationCurve curvePosY = new AnimationCurve(keysPosY);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.y", curvePosY);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.y", curvePosY);
 
         _animation.AddClip(moveStarAnimation, moveStarAnimation.name);
     }
@@ -63,7 +63,7 @@ public class StarRewardController : MonoBehaviour
         keysPosX[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(-300f, -100f));
         keysPosX[2] = new Keyframe(time, -327f);
         curvePosX = new AnimationCurve(keysPosX);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.x", curvePosX);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.x", curvePosX);
 
         // Position - Y
         Keyframe[] keysPosY = new Keyframe[3];
@@ -71,7 +71,7 @@ public class StarRewardController : MonoBehaviour
         keysPosY[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(600f, 700f));
         keysPosY[2] = new Keyframe(time, 891.0f);
         AnimationCurve curvePosY = new AnimationCurve(keysPosY);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.y", curvePosY);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.y", curvePosY);
 
         _animation.AddClip(moveStarAnimation, moveStarAnimation.name);
     }
@@ -92,7 +92,7 @@ public class StarRewardController : MonoBehaviour
         keysPosX[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(-100f, 100f));
         keysPosX[2] = new Keyframe(time, -327f);
         curvePosX = new AnimationCurve(keysPosX);
-        moveStarGiftCode.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.x", curvePosX);
+        moveStarGiftCode.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.x", curvePosX);
 
         // Position - Y
         Keyframe[] keysPosY = new Keyframe[3];
@@ -100,7 +100,7 @@ public class StarRewardController : MonoBehaviour
         keysPosY[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(60f, 160f));
         keysPosY[2] = new Keyframe(time, 891.0f);
         AnimationCurve curvePosY = new AnimationCurve(keysPosY);
-        moveStarGiftCode.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.y", curvePosY);
+        moveStarGiftCode.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.y", curvePosY);
 
         _animation.AddClip(moveStarGiftCode, moveStarGiftCode.name);
     }

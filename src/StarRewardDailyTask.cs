@@ -27,7 +27,7 @@ public class StarRewardDailyTask : MonoBehaviour
         keysPosX[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(-100f, 200f));
         keysPosX[2] = new Keyframe(time, 429f);
         curvePosX = new AnimationCurve(keysPosX);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.x", curvePosX);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.x", curvePosX);
 
         // Position - Y
         Keyframe[] keysPosY = new Keyframe[3];
@@ -35,7 +35,7 @@ public class StarRewardDailyTask : MonoBehaviour
         keysPosY[1] = new Keyframe(.4f, UnityEngine.Random.RandomRange(-200f, -100f));
         keysPosY[2] = new Keyframe(time, 1188.0f);
         AnimationCurve curvePosY = new AnimationCurve(keysPosY);
-        moveStarAnimation.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.y", curvePosY);
+        moveStarAnimation.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.y", curvePosY);
 
         _animation.AddClip(moveStarAnimation, moveStarAnimation.name);
     }

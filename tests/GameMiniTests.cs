@@ -24,6 +24,11 @@ public class GameMiniTests : AppTest
         Assert.True(Host.RunUntil(() => Label("TimerWheel") == string.Empty, 6000));
         Tap(Find<GameMenuController>().GameWheel);
         Assert.True(Object("LuckyWheel").activeSelf);
+
+        Tap(Find<GameMenuController>().Back);
+        Server.Dispose();
+        Tap(Find<MainMenuController>().GameMini);
+        Assert.False(Object("Loading").activeSelf);
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class MainMenuTests : AppTest
         Server.Dispose();
         Launch();
         Assert.Equal("70", Label("Points"));
+        Assert.False(Object("Loading").activeSelf);
     }
 
     [Theory]
@@ -62,6 +63,7 @@ public class MainMenuTests : AppTest
     public void AVideoWatchedToTheEndPaysOnEachNetwork()
     {
         Launch();
+        Account.tt_point = 1000;
         MainMenuController menu = Find<MainMenuController>();
         Assert.True(GameMasterAds.Instance.GetReloadedAdmob() && GameMasterAds.Instance.GetReloadedRewardedApplovin());
         Assert.True(Field<GoogleMobileAds.Api.BannerView>(Field<AdsGoogleAdmobController>(GameMasterAds.Instance, "_adsGoogleAdmobController"), "_bannerView").IsLoaded());
@@ -81,7 +83,22 @@ public class MainMenuTests : AppTest
         Tap(menu.ActionEarnReward);
         Assert.Equal(("60", 60), (Label("Points"), Account.point));
         Tap(GameMasterAds.Instance.ShowRewardedChartboost);
-        Assert.Equal(("90", "90", 90), (Label("Points"), Label("TotalPoints"), Row.point));
+        Assert.Equal(("90", "1090", 90), (Label("Points"), Label("TotalPoints"), Row.point));
+    }
+
+    [Fact]
+    public void QuickTapsWhileOneNetworkReloadsShowTheOther()
+    {
+        Launch();
+        MainMenuController menu = Find<MainMenuController>();
+        menu.ActionEarnReward();
+        Host.RunFrame();
+        menu.ActionEarnReward();
+        Assert.False(GameMasterAds.Instance.GetReloadedRewarded());
+        menu.ActionEarnReward();
+        Host.RunFrame();
+        Tap(menu.ActionEarnReward);
+        Assert.Equal(("90", 90), (Label("Points"), Account.point));
     }
 
     [Fact]
@@ -116,6 +133,8 @@ public class MainMenuTests : AppTest
     public void AFriendsCodePaysTheBonusAndAnUnknownCodeNothing()
     {
         Launch();
+        Account.point = 50;
+        Launch();
         Post("register", null, ("uuid", "friend"), ("timezone", "UTC"));
         MainMenuController menu = Find<MainMenuController>();
         Tap(menu.GiftCode);
@@ -124,13 +143,14 @@ public class MainMenuTests : AppTest
         Tap(gift.ShowEnterCode);
         Object("CodeInput").GetComponent<Text>().text = "nosuch";
         Tap(gift.EnterCode);
-        Assert.Equal((0, 1, string.Empty), (Account.point, Account.status_refer, Label("BonusText")));
+        Assert.Equal((50, 1, string.Empty, "400"), (Account.point, Account.status_refer, Label("BonusText"), Label("CodeError")));
+        Assert.Equal(("50", 50), (Label("Points"), Row.point));
 
         Tap(menu.GiftCode);
         Tap(gift.ShowEnterCode);
         Object("CodeInput").GetComponent<Text>().text = Server.Account("friend").code.ToLower();
         Tap(gift.EnterCode);
-        Assert.Equal(("+100", "100", RewardsServer.ReferralStars), (Label("BonusText"), Label("Points"), Server.Account("friend").point_ref));
+        Assert.Equal(("+100", "150", RewardsServer.ReferralStars), (Label("BonusText"), Label("Points"), Server.Account("friend").point_ref));
         Assert.Contains("MoveGiftCode", Object("Star1").GetComponent<Animation>().played);
 
         Tap(menu.GiftCode);
@@ -181,6 +201,7 @@ public class MainMenuTests : AppTest
         Assert.Equal("DailyTask", Host.ActiveScene);
         Tap(Find<DailyTaskController>().Back);
         Assert.Equal("MainMenu", Host.ActiveScene);
+        Assert.Single(Host.Objects, o => o.name == "GameMasterAds");
 
         menu = Find<MainMenuController>();
         Tap(menu.ActionRatingApp);

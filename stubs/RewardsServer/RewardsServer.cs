@@ -192,8 +192,7 @@ public class RewardsServer : IDisposable
                 AddPoints(account, args["type"], args["point"], now);
                 return Present(account, now);
             case "POST references":
-                Refer(account, args["code"]);
-                return Present(account, now);
+                return Refer(account, args["code"]) ? Present(account, now) : (400, BadRequest);
             case "GET references":
                 Credit(account, account.point_ref);
                 account.point_ref = 0;
@@ -294,7 +293,8 @@ public class RewardsServer : IDisposable
         }
     }
 
-    private void Refer(Account account, string code)
+    /// <summary>False when no other account holds the code.</summary>
+    private bool Refer(Account account, string code)
     {
         Account owner = _accounts.Values.FirstOrDefault(a => a != account && string.Equals(a.code, code, StringComparison.OrdinalIgnoreCase));
         if (owner != null && account.status_refer == 1)
@@ -303,6 +303,7 @@ public class RewardsServer : IDisposable
             account.status_refer = 0;
             owner.point_ref += ReferralStars;
         }
+        return owner != null;
     }
 
     private static (int, object) Payout(Account account, string money)

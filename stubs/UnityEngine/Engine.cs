@@ -351,6 +351,11 @@ namespace UnityEngine
 
         public override bool keepWaiting { get { return !_isDone; } }
 
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose()
+        {
+        }
+
         public Texture2D texture
         {
             get

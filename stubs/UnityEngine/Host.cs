@@ -216,6 +216,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The object and its children leave the scene; they are disabled first.</summary>
+        internal static void Destroy(GameObject root)
+        {
+            Disable(root);
+            foreach (GameObject o in Subtree(root).ToList())
+            {
+                _objects.Remove(o);
+            }
+        }
+
         private static void LoadNow()
         {
             string name = _sceneToLoad;
@@ -274,7 +284,7 @@ namespace UnityEngine
                         b.awoken = true;
                         Call(b, "Awake");
                     }
-                    if (!b.enabledNow && o.activeInHierarchy)
+                    if (!b.enabledNow && o.activeInHierarchy && _objects.Contains(o))
                     {
                         b.enabledNow = true;
                         Call(b, "OnEnable");

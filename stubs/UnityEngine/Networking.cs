@@ -23,6 +23,7 @@ namespace UnityEngine.Networking
         }
 
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get { return responseCode >= 400; } }
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -73,6 +74,11 @@ namespace UnityEngine.Networking
                 Host.RequestEnded();
             });
             return operation;
+        }
+
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose()
+        {
         }
 
         /// <summary>A URL without a scheme gets http://, as Unity gives it.</summary>

@@ -26,6 +26,11 @@ namespace UnityEngine
         {
             Host.Keep((GameObject)target);
         }
+
+        public static void Destroy(Object obj)
+        {
+            Host.Destroy((GameObject)obj);
+        }
     }
 
     public class GameObject : Object
@@ -148,6 +153,11 @@ namespace UnityEngine
                 newParent.children.Add(this);
             }
         }
+    }
+
+    /// <summary>The Transform of a UI object; animation curves bind to its anchored position.</summary>
+    public class RectTransform : Transform
+    {
     }
 
     public class Behaviour : Component
