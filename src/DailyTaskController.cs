@@ -23,7 +23,7 @@ public class DailyTaskController : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        _dataService = new DataService("makemoney.db");
+        _dataService = new DataService(StringUtils.DbName);
         _player = _dataService.GetPlayerInfo();
     }
 

@@ -47,7 +47,7 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
     public bool GetReloadedRewardedApplovin() { return _rewardedLoadedApplovin; }
     private void Awake()
     {
-        _dataService = new DataService("makemoney.db");
+        _dataService = new DataService(StringUtils.DbName);
         AppLovin.InitializeSdk();
         if (!created)
         {

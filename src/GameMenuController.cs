@@ -33,7 +33,7 @@ public class GameMenuController : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        _dataService = new DataService("makemoney.db");
+        _dataService = new DataService(StringUtils.DbName);
         _player = _dataService.GetPlayerInfo();
     }
 

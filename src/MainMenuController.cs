@@ -90,7 +90,7 @@ public class MainMenuController : MonoBehaviour, IAdsWatchEnd, MenuContract.IVie
     // Start is called before the first frame update
     void Start()
     {
-        _dataService = new DataService("makemoney.db");
+        _dataService = new DataService(StringUtils.DbName);
         _player = _dataService.GetPlayerInfo();
         // The points cached in the local database are shown until the server login replies.
         _currentStarAmount = _previousCoinsAmount = _player.point;

@@ -26,7 +26,7 @@ public class PaymentController : MonoBehaviour {
     /// </summary>
     private void Awake() {
         Instance = this;
-        _dataService = new DataService("makemoney.db");
+        _dataService = new DataService(StringUtils.DbName);
         _player = _dataService.GetPlayerInfo();
     }
     void Start() {
