@@ -191,15 +191,15 @@ public class GameMasterAds : MonoBehaviour, IAdsListener
     // --------------------------------------------
     public void OnClickBannerAds()
     {
-        StartCoroutine(AddClickAds(1 + string.Empty));
+        StartCoroutine(AddClickAds("1"));
     }
     public void OnClickInterstitialAds()
     {
-        StartCoroutine(AddClickAds(2 + string.Empty));
+        StartCoroutine(AddClickAds("2"));
     }
     public void OnClickRewardedAds()
     {
-        StartCoroutine(AddClickAds(0 + string.Empty));
+        StartCoroutine(AddClickAds("0"));
     }
     public void OnWatchEndRewardedAds()
     {

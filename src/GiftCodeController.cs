@@ -44,7 +44,7 @@ public class GiftCodeController : MonoBehaviour {
     /// The code is shown in upper case, matching the upper-casing of entered codes in EnterCode.
     /// </summary>
     public void FillYourCode(string code,int userStatusRefer) {
-        _textYourCode.text = code.ToUpper() +"";
+        _textYourCode.text = code.ToUpper();
         // When status_refer is 0, the enter-code button and popup are hidden and the
         // rewarded-friend button and info popup are shown instead.
         if (userStatusRefer == 0) {
