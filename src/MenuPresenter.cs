@@ -148,9 +148,9 @@ public class MenuPresenter : MenuContract.IPresenter {
     /// <summary>
     /// Loads remote settings; the reply's config array is handed to the view.
     /// </summary>
-    public IEnumerator GetSettingApps(string settings) {
+    public IEnumerator GetSettingApps(string url) {
        
-        UnityWebRequest uwr = UnityWebRequest.Get(settings);
+        UnityWebRequest uwr = UnityWebRequest.Get(url);
         uwr.SetRequestHeader("H-Offer-version", "1.0");
 
         yield return uwr.SendWebRequest();
