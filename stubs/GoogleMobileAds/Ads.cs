@@ -54,7 +54,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
@@ -72,7 +71,7 @@ namespace GoogleMobileAds.Api
             return _loaded;
         }
 
-        /// <summary>Opening, then what the kind of ad does while shown, then closed.</summary>
+        /// <summary>What the kind of ad does while shown, then closed.</summary>
         public void Show()
         {
             if (!_loaded)
@@ -80,7 +79,6 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loaded = false;
-            Host.Post(() => OnAdOpening?.Invoke(this, EventArgs.Empty));
             WhileShown();
             Host.Post(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }

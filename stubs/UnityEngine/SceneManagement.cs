@@ -7,11 +7,6 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         /// <summary>The load happens at the start of the next frame, as in Unity.</summary>
@@ -23,11 +18,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             Host.RequestLoad(sceneName);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = Host.ActiveScene };
         }
     }
 }
